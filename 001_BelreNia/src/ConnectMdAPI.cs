@@ -118,8 +118,17 @@ namespace BelreNia
 
                 // Telecom Network
                 teleChannel = new ConcurrentDictionary<string, PingReply>();
-                teleChannel.TryAdd("203.0.113.10", null);
-                teleChannel.TryAdd("203.0.113.11", null);
+                // HKLM\Software\Alnovo Futures\RTD Channel, when set, stands in for the coded addresses
+                var channelSetting = Registry.LocalMachine.OpenSubKey(@"Software\Alnovo Futures\RTD", false)?.GetValue("Channel");
+                if (channelSetting != null)
+                {
+                    teleChannel.TryAdd(channelSetting.ToString(), null);
+                }
+                else
+                {
+                    teleChannel.TryAdd("203.0.113.10", null);
+                    teleChannel.TryAdd("203.0.113.11", null);
+                }
 
                 telePort = new List<string>();
                 telePort.Add("56001");

@@ -1,0 +1,120 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Threading;
+using Microsoft.Win32;
+using Xunit;
+
+namespace BelreNia.Tests
+{
+    /// <summary>UpgradeUpdater, AutoUpgrade and InstallWizard, each run as its own program under mono.</summary>
+    public class ProgramsTests : IDisposable
+    {
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "rtd-programs-" + Guid.NewGuid().ToString("N"));
+
+        public ProgramsTests()
+        {
+            Directory.CreateDirectory(dir);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>Runs a program; its standard input stays open until done holds, then ends.</summary>
+        public static string Run(string program, string arguments, Func<bool> done = null)
+        {
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program) + "\" " + arguments)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var process = Process.Start(info))
+            {
+                var output = process.StandardOutput.ReadLineAsync();
+                if (done != null) { Assert.True(MarketService.WaitFor(done)); }
+                process.StandardInput.Close();
+                var text = output.Result + "\n" + process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return text;
+            }
+        }
+
+        [Fact]
+        public void UpgradeUpdaterCopiesTopLevelFilesOverReadOnlyOnes()
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "source", "sub"));
+            Directory.CreateDirectory(Path.Combine(dir, "dest"));
+            File.WriteAllText(Path.Combine(dir, "source", "AutoUpgrade.exe"), "new");
+            File.WriteAllText(Path.Combine(dir, "source", "sub", "deep.txt"), "deep");
+            File.WriteAllText(Path.Combine(dir, "dest", "AutoUpgrade.exe"), "old");
+            File.SetAttributes(Path.Combine(dir, "dest", "AutoUpgrade.exe"), FileAttributes.ReadOnly);
+
+            Run("UpgradeUpdater.exe", string.Format("\"{0}\" \"{1}\"", Path.Combine(dir, "source"), Path.Combine(dir, "dest")));
+
+            Assert.Equal("new", File.ReadAllText(Path.Combine(dir, "dest", "AutoUpgrade.exe")));
+            Assert.False(Directory.Exists(Path.Combine(dir, "dest", "sub")));
+        }
+
+        [Theory]
+        [InlineData("GAC_64", "x64")]
+        [InlineData("GAC_MSIL", "x86")]
+        [InlineData("Assembly", "old")]
+        public void AutoUpgradeInstallsForTheBitnessThePathNames(string gac, string installed)
+        {
+            var zip = Path.Combine(dir, "BelreNiaUpgrade.zip");
+            using (var pack = ZipFile.Open(zip, ZipArchiveMode.Create))
+            {
+                foreach (var entry in new[] { "x86/BelreNia.dll", "x64/BelreNia.dll", "assembly/Manual.pdf", "upgrader/1.0.1.0/AutoUpgrade.exe" })
+                {
+                    using (var writer = new StreamWriter(pack.CreateEntry("1.0.1.0/" + entry).Open()))
+                    {
+                        writer.Write(entry.Split('/')[0]);
+                    }
+                }
+            }
+            Directory.CreateDirectory(Path.Combine(dir, "install", gac));
+            File.WriteAllText(Path.Combine(dir, "install", gac, "BelreNia.dll"), "old");
+            var unpacked = Path.Combine(dir, "BelreNiaUpgrade", "1.0.1.0", "upgrader", "1.0.1.0", "AutoUpgrade.exe");
+
+            // backslash paths; the install folder ends with '\', doubled before the closing quote
+            var windowsDir = dir.Replace('/', '\\');
+            var output = Run("AutoUpgrade.exe", string.Format(@"""{0}\BelreNiaUpgrade.zip"" ""{0}\install\{1}\BelreNia.dll"" ""{0}\install\\""", windowsDir, gac),
+                () => File.Exists(unpacked) && (installed == "old" ? Wait() : File.Exists(Path.Combine(dir, "install", "Manual.pdf"))));
+
+            Assert.Equal(installed, File.ReadAllText(Path.Combine(dir, "install", gac, "BelreNia.dll")));
+            Assert.Equal(installed != "old", File.Exists(Path.Combine(dir, "install", "Manual.pdf")));
+            Assert.Equal(installed != "old", output.Contains("Upgrade Completed!"));
+        }
+
+        private static bool Wait()
+        {
+            Thread.Sleep(1000);
+            return true;
+        }
+
+        [Theory]
+        [InlineData(null, "本产品须搭配Microsoft Office Excel运行")]
+        [InlineData("Excel.Application.99", "无法侦测到Office位元数资讯")]
+        public void InstallWizardTellsWhatItCannotFind(string curVer, string message)
+        {
+            Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
+            if (curVer != null)
+            {
+                using (var key = Registry.ClassesRoot.CreateSubKey(@"Excel.Application\CurVer")) { key.SetValue("", curVer); }
+            }
+            try
+            {
+                Assert.StartsWith(message, Run("InstallWizard.exe", ""));
+            }
+            finally
+            {
+                Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
+            }
+        }
+    }
+}

@@ -13,6 +13,13 @@ namespace BelreNia
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            // DALRITIX disposes the dialog in its handlers, while ShowDialog still runs: that ends
+            // the dialog (Mono's ShowDialog runs on past a Dispose and blocks the next dialog).
+            if (disposing && Modal)
+            {
+                DialogResult = System.Windows.Forms.DialogResult.OK;
+                return;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -13,6 +13,13 @@ namespace BelreNia
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            // DALRITIX disposes the dialog in its handlers, while ShowDialog still runs: that ends
+            // the dialog (Mono's ShowDialog runs on past a Dispose and blocks the next dialog).
+            if (disposing && Modal)
+            {
+                DialogResult = System.Windows.Forms.DialogResult.OK;
+                return;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -42,6 +49,7 @@ namespace BelreNia
             this.txt_Agreement.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.txt_Agreement.Size = new System.Drawing.Size(360, 200);
             this.txt_Agreement.TabIndex = 0;
+            this.txt_Agreement.TabStop = false;
             this.txt_Agreement.Text = "用户协议\r\n\r\n1. 本软件所提供的行情数据仅供参考, 不构成任何投资建议。\r\n2. 用户不得将行情数据转发、出售或用于其他商业用途。\r\n3. 因网络或系统故障导致的数据延迟或中断, 本公司不承担任何责任。\r\n\r\n点击【同意】即表示您已阅读并接受上述条款。";
             // 
             // btn_Agree

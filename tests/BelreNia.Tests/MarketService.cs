@@ -62,12 +62,13 @@ namespace BelreNia.Tests
         /// <summary>Pumps this thread's messages until the condition holds, for 10 s at most.</summary>
         public static bool WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
+            for (int i = 0; i < 200; i++)
             {
+                if (condition()) { return true; }
                 Application.DoEvents();
                 Thread.Sleep(50);
             }
-            return condition();
+            return false;
         }
 
         public void WriteMarket(params string[] contracts)

@@ -9,7 +9,7 @@ using Microsoft.Win32;
 
 namespace Setup
 {
-    class Program
+    public class Program
     {
         static void Main(string[] args)
         {
@@ -19,6 +19,13 @@ namespace Setup
             {
                 File.Copy(file, installDir + Path.GetFileName(file), true);
             }
+            Register(installDir);
+            Console.WriteLine("Installed into {0}", installDir);
+        }
+
+        /// <summary>The registry values the package writes for an install folder ending with a separator.</summary>
+        public static void Register(string installDir)
+        {
             using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Alnovo Futures\RTD"))
             {
                 key.SetValue("Path", installDir);
@@ -28,7 +35,6 @@ namespace Setup
             {
                 key.SetValue("UserAgree", 0, RegistryValueKind.DWord);
             }
-            Console.WriteLine("Installed into {0}", installDir);
         }
     }
 }

@@ -63,8 +63,7 @@ namespace BelreNia.Tests
         [Fact]
         public void SubscribePastTheQuotaWaitsUntilAPlaceIsFree()
         {
-            var contracts = Enumerable.Range(1, 152).Select(n => string.Format("T{0:0000}|T|T|2016/12/15 09:30:00.000|2016/12/16|1|1|1|1|1|{0}", n)).ToArray();
-            using (new MarketService(contracts))
+            using (new MarketService(MarketService.Numbered(152)))
             {
                 var api = MarketService.Login();
                 string registering = null;

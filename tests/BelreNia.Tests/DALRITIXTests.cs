@@ -94,8 +94,7 @@ namespace BelreNia.Tests
         [Fact]
         public void RemovingTheLastCellOfAContractGivesItsPlaceToAnOverQuotaOne()
         {
-            var contracts = Enumerable.Range(1, 150).Select(n => string.Format("T{0:0000}|T|T|2016/12/15 09:30:00.000|2016/12/16|{0}|1|1|1|1|{0}", n)).ToArray();
-            using (new MarketService(contracts))
+            using (new MarketService(MarketService.Numbered(150)))
             using (var excel = new ExcelUser())
             {
                 excel.Start("123456");

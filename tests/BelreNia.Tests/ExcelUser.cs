@@ -41,9 +41,7 @@ namespace BelreNia.Tests
                 };
                 timer.Start();
                 int started = Host.Start();
-                // the login's upgrade check goes on in the background; the service must outlive it
-                var api = (ConnectMdAPI)typeof(DALRITIX).GetField("mdAPI", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                MarketService.WaitFor(() => api.LoginMsg != "" || api.UpgradePackPath != null);
+                MarketService.WaitForUpgradeCheck((ConnectMdAPI)typeof(DALRITIX).GetField("mdAPI", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
                 return started;
             }
         }

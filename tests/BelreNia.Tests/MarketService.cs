@@ -4,7 +4,6 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading;
 using System.Windows.Forms;
-using Microsoft.Win32;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,15 +38,7 @@ namespace BelreNia.Tests
             Directory.CreateDirectory(InstallDir);
             File.WriteAllText(Path.Combine(DataDir, "users.txt"), "demo|123456||" + UserFields + "\n");
             WriteMarket(contracts.Length > 0 ? contracts : Contracts);
-            using (var key = Registry.LocalMachine.CreateSubKey(@"Software\Alnovo Futures\RTD"))
-            {
-                key.SetValue("Path", InstallDir);
-                key.SetValue("Channel", "127.0.0.1");
-            }
-            using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Alnovo Futures\RTD"))
-            {
-                key.SetValue("UserAgree", 0, RegistryValueKind.DWord);
-            }
+            Setup.Program.Register(InstallDir);
             Start();
         }
 
@@ -55,8 +46,20 @@ namespace BelreNia.Tests
         public static ConnectMdAPI Login(string password = "123456")
         {
             var api = new ConnectMdAPI("demo", password);
-            WaitFor(() => api.LoginMsg != "" || api.UpgradePackPath != null);
+            WaitForUpgradeCheck(api);
             return api;
+        }
+
+        /// <summary>A login's upgrade check goes on in the background; the service must outlive it.</summary>
+        public static void WaitForUpgradeCheck(ConnectMdAPI api)
+        {
+            WaitFor(() => api.LoginMsg != "" || api.UpgradePackPath != null);
+        }
+
+        /// <summary>Contracts T0001, T0002...: LAST and PREOI are the number.</summary>
+        public static string[] Numbered(int count)
+        {
+            return Enumerable.Range(1, count).Select(n => string.Format("T{0:0000}|T|T|2016/12/15 09:30:00.000|2016/12/16|{0}|1|1|1|1|{0}", n)).ToArray();
         }
 
         /// <summary>Pumps this thread's messages until the condition holds, for 10 s at most.</summary>

@@ -76,8 +76,11 @@ namespace BelreNia.Tests
                 Assert.Equal("Loading...", excel.Connect(4, "IC1701", "LASTTDATE"));
                 Assert.Equal("N/A Access", excel.Connect(5, "IF1612", "OI"));
                 Assert.Equal("N/A Access", excel.Connect(6, "XX9999", "LAST"));
+                // the market moves, as a live one does: a contract connected after the first fetch
+                // gets its quote with the next change
+                service.WriteMarket(MarketService.Contracts);
 
-                var values = excel.WaitForValues(v => v[1] is double);
+                var values = excel.WaitForValues(v => v[1] is double && v[4] is DateTime);
                 Assert.Equal(3339.8, values[1]);
                 Assert.Equal("沪深300股指期货1701", values[2]);
                 Assert.Equal(new DateTime(2016, 12, 15, 14, 59, 59, 500), values[3]);
@@ -94,7 +97,7 @@ namespace BelreNia.Tests
         [Fact]
         public void RemovingTheLastCellOfAContractGivesItsPlaceToAnOverQuotaOne()
         {
-            using (new MarketService(MarketService.Numbered(150)))
+            using (var service = new MarketService(MarketService.Numbered(150)))
             using (var excel = new ExcelUser())
             {
                 excel.Start("123456");
@@ -108,7 +111,11 @@ namespace BelreNia.Tests
                 Assert.Equal("Over Quota", excel.WaitForValues(v => !v.ContainsKey(1))[150]);
 
                 excel.Disconnect(151);
-                excel.WaitForValues(v => v[150].Equals(150.0));
+                // the promoted contract's quote comes with the market's next change
+                var moved = MarketService.Numbered(150);
+                moved[149] = moved[149].Replace("|150|", "|1500|");
+                service.WriteMarket(moved);
+                excel.WaitForValues(v => v[150].Equals(1500.0));
             }
         }
 

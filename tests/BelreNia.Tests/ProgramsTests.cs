@@ -36,7 +36,8 @@ namespace BelreNia.Tests
             using (var process = Process.Start(info))
             {
                 var output = process.StandardOutput.ReadLineAsync();
-                if (done != null) { Assert.True(MarketService.WaitFor(done)); }
+                // from its first line on
+                if (done != null) { output.Wait(); Assert.True(MarketService.WaitFor(done)); }
                 process.StandardInput.Close();
                 var text = output.Result + "\n" + process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
@@ -66,6 +67,46 @@ namespace BelreNia.Tests
         [InlineData("Assembly", "old")]
         public void AutoUpgradeInstallsForTheBitnessThePathNames(string gac, string installed)
         {
+            var unpacked = Path.Combine(dir, "BelreNiaUpgrade", "1.0.1.0", "upgrader", "1.0.1.0", "AutoUpgrade.exe");
+            var output = Run("AutoUpgrade.exe", Pack(gac),
+                () => File.Exists(unpacked) && (installed == "old" ? Wait() : File.Exists(Path.Combine(dir, "install", "Manual.pdf"))));
+
+            Assert.Equal(installed, File.ReadAllText(Path.Combine(dir, "install", gac, "BelreNia.dll")));
+            Assert.Equal(installed != "old", File.Exists(Path.Combine(dir, "install", "Manual.pdf")));
+            Assert.Equal(installed != "old", output.Contains("Upgrade Completed!"));
+        }
+
+        [Fact]
+        public void AutoUpgradeWaitsWhileExcelRuns()
+        {
+            // the Excel stand-in at its login dialog, run by the copy of the runtime named EXCEL
+            var baseDir = AppDomain.CurrentDomain.BaseDirectory;
+            Setup.Program.Register(baseDir);
+            using (var excel = Process.Start(new ProcessStartInfo(Path.Combine(baseDir, "EXCEL"), "\"" + Path.Combine(baseDir, "Excel.exe") + "\"") { UseShellExecute = false, RedirectStandardInput = true }))
+            {
+                Assert.True(MarketService.WaitFor(() => Process.GetProcessesByName("EXCEL").Length > 0));
+                bool unpackedWhileExcelRan = true;
+                Run("AutoUpgrade.exe", Pack("GAC_64"), () =>
+                {
+                    if (!excel.HasExited)
+                    {
+                        // nothing to wait for: its 400 ms polls go by while Excel runs
+                        Wait();
+                        unpackedWhileExcelRan = Directory.Exists(Path.Combine(dir, "BelreNiaUpgrade"));
+                        excel.Kill();
+                        excel.WaitForExit();
+                    }
+                    return File.Exists(Path.Combine(dir, "install", "Manual.pdf"));
+                });
+
+                Assert.False(unpackedWhileExcelRan);
+                Assert.Equal("x64", File.ReadAllText(Path.Combine(dir, "install", "GAC_64", "BelreNia.dll")));
+            }
+        }
+
+        /// <summary>An upgrade pack 1.0.1.0 and an install under GAC; AutoUpgrade's arguments for them.</summary>
+        private string Pack(string gac)
+        {
             var zip = Path.Combine(dir, "BelreNiaUpgrade.zip");
             using (var pack = ZipFile.Open(zip, ZipArchiveMode.Create))
             {
@@ -79,16 +120,10 @@ namespace BelreNia.Tests
             }
             Directory.CreateDirectory(Path.Combine(dir, "install", gac));
             File.WriteAllText(Path.Combine(dir, "install", gac, "BelreNia.dll"), "old");
-            var unpacked = Path.Combine(dir, "BelreNiaUpgrade", "1.0.1.0", "upgrader", "1.0.1.0", "AutoUpgrade.exe");
 
             // backslash paths; the install folder ends with '\', doubled before the closing quote
             var windowsDir = dir.Replace('/', '\\');
-            var output = Run("AutoUpgrade.exe", string.Format(@"""{0}\BelreNiaUpgrade.zip"" ""{0}\install\{1}\BelreNia.dll"" ""{0}\install\\""", windowsDir, gac),
-                () => File.Exists(unpacked) && (installed == "old" ? Wait() : File.Exists(Path.Combine(dir, "install", "Manual.pdf"))));
-
-            Assert.Equal(installed, File.ReadAllText(Path.Combine(dir, "install", gac, "BelreNia.dll")));
-            Assert.Equal(installed != "old", File.Exists(Path.Combine(dir, "install", "Manual.pdf")));
-            Assert.Equal(installed != "old", output.Contains("Upgrade Completed!"));
+            return string.Format(@"""{0}\BelreNiaUpgrade.zip"" ""{0}\install\{1}\BelreNia.dll"" ""{0}\install\\""", windowsDir, gac);
         }
 
         private static bool Wait()

@@ -4,6 +4,7 @@ using System.Linq;
 using System.IO;
 using System.IO.Compression;
 using System.Diagnostics;
+using System.Threading;
 
 namespace AutoUpgrade
 {
@@ -25,7 +26,7 @@ namespace AutoUpgrade
         // impostazione variabili
         static string[] pathArgs;
         static System.Timers.Timer timer;
-        static bool updateRaised = false;
+        static int updateRaised = 0;
         static IntPtr handle;
 
         static void Main(string[] args)
@@ -58,17 +59,25 @@ namespace AutoUpgrade
         {
             // Faccio polling per vedere ogni 400 ms se sono uscito da Excel
             Process[] excels = Process.GetProcessesByName("EXCEL");
-            // Elapsed runs on pool threads and can fire again before Stop takes effect; the flag
-            // keeps the upgrade to one run.
-            if (excels.Count() == 0 && !updateRaised)
+            // Elapsed runs on pool threads and can fire again before Stop takes effect; the flag,
+            // tested and set in one step, keeps the upgrade to one run.
+            if (excels.Count() == 0 && Interlocked.Exchange(ref updateRaised, 1) == 0)
             {
                 // Se sono fuori da Excel mostro il Cmd
                 ShowWindow(handle, SW_SHOW);
 
                 // invoco procedura di upgrade
-                updateRaised = true;
                 timer.Stop();
-                zipSetup zip = new zipSetup(pathArgs);
+                // The timer would swallow an exception: a pack that can't be installed is told.
+                try
+                {
+                    zipSetup zip = new zipSetup(pathArgs);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine("\nUpgrade Failed: " + ex.Message);
+                    Console.WriteLine("\nPress Any Key to continue...");
+                }
             }
         }
     }

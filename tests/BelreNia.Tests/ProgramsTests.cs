@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
+using System.Text;
 using System.Threading;
 using Microsoft.Win32;
 using Xunit;
@@ -23,8 +24,8 @@ namespace BelreNia.Tests
             Directory.Delete(dir, true);
         }
 
-        /// <summary>Runs a program; its standard input stays open until done holds, then ends.</summary>
-        public static string Run(string program, string arguments, Func<bool> done = null)
+        /// <summary>Runs a program; its standard input stays open until done holds of its output, then ends.</summary>
+        public static string Run(string program, string arguments, Func<string, bool> done = null)
         {
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, program) + "\" " + arguments)
             {
@@ -33,16 +34,23 @@ namespace BelreNia.Tests
                 RedirectStandardOutput = true,
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            using (var process = Process.Start(info))
+            var text = new StringBuilder();
+            using (var process = new Process { StartInfo = info })
             {
-                var output = process.StandardOutput.ReadLineAsync();
+                process.OutputDataReceived += (sender, e) => { lock (text) { text.Append(e.Data).Append('\n'); } };
+                process.Start();
+                process.BeginOutputReadLine();
                 // from its first line on
-                if (done != null) { output.Wait(); Assert.True(MarketService.WaitFor(done)); }
+                if (done != null) { Assert.True(MarketService.WaitFor(() => { var output = Output(text); return output.Length > 0 && done(output); })); }
                 process.StandardInput.Close();
-                var text = output.Result + "\n" + process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                return text;
+                return Output(text);
             }
+        }
+
+        private static string Output(StringBuilder text)
+        {
+            lock (text) { return text.ToString(); }
         }
 
         [Fact]
@@ -69,7 +77,7 @@ namespace BelreNia.Tests
         {
             var unpacked = Path.Combine(dir, "BelreNiaUpgrade", "1.0.1.0", "upgrader", "1.0.1.0", "AutoUpgrade.exe");
             var output = Run("AutoUpgrade.exe", Pack(gac),
-                () => File.Exists(unpacked) && (installed == "old" ? Wait() : File.Exists(Path.Combine(dir, "install", "Manual.pdf"))));
+                text => File.Exists(unpacked) && (installed == "old" ? Wait() : File.Exists(Path.Combine(dir, "install", "Manual.pdf"))));
 
             Assert.Equal(installed, File.ReadAllText(Path.Combine(dir, "install", gac, "BelreNia.dll")));
             Assert.Equal(installed != "old", File.Exists(Path.Combine(dir, "install", "Manual.pdf")));
@@ -86,7 +94,7 @@ namespace BelreNia.Tests
             {
                 Assert.True(MarketService.WaitFor(() => Process.GetProcessesByName("EXCEL").Length > 0));
                 bool unpackedWhileExcelRan = true;
-                Run("AutoUpgrade.exe", Pack("GAC_64"), () =>
+                Run("AutoUpgrade.exe", Pack("GAC_64"), text =>
                 {
                     if (!excel.HasExited)
                     {
@@ -102,6 +110,18 @@ namespace BelreNia.Tests
                 Assert.False(unpackedWhileExcelRan);
                 Assert.Equal("x64", File.ReadAllText(Path.Combine(dir, "install", "GAC_64", "BelreNia.dll")));
             }
+        }
+
+        [Fact]
+        public void AutoUpgradeTellsWhenThePackCannotBeInstalled()
+        {
+            var arguments = Pack("GAC_64");
+            // a pack with no version folder in it
+            File.Delete(Path.Combine(dir, "BelreNiaUpgrade.zip"));
+            ZipFile.Open(Path.Combine(dir, "BelreNiaUpgrade.zip"), ZipArchiveMode.Create).Dispose();
+
+            Run("AutoUpgrade.exe", arguments, text => text.Contains("Upgrade Failed"));
+            Assert.Equal("old", File.ReadAllText(Path.Combine(dir, "install", "GAC_64", "BelreNia.dll")));
         }
 
         /// <summary>An upgrade pack 1.0.1.0 and an install under GAC; AutoUpgrade's arguments for them.</summary>

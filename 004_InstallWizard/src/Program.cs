@@ -27,11 +27,13 @@ namespace InstallWizard
                 {
                     msiInstaller.StartInfo.FileName = "\"" + cwd + "\\Package\\BelreNia_x86.msi\"";
                     msiInstaller.Start();
+                    msiInstaller.WaitForExit();
                 }
                 else if (bitOffice == "x64")
                 {
                     msiInstaller.StartInfo.FileName = "\"" + cwd + "\\Package\\BelreNia_x64.msi\"";
                     msiInstaller.Start();
+                    msiInstaller.WaitForExit();
                 }
                 else if(bitOffice == null)
                     {
@@ -43,8 +45,8 @@ namespace InstallWizard
             {
                 Console.WriteLine("本产品须搭配Microsoft Office Excel运行, 未侦测到本机存在已安装的Excel应用");
             }
-            // Keeps the process alive while the installer runs, so the Exited handler still gets
-            // to run.
+            // WaitForExit above runs the Exited handler before it returns; this waits for the key
+            // that its message asks for.
             Console.ReadKey();
             
         }
@@ -66,6 +68,9 @@ namespace InstallWizard
             {
                 localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
                 localKey = localKey.OpenSubKey(@"SOFTWARE\Alnovo Futures\RTD");
+                // Not installed (the installer was cancelled): no manual to open.
+                if (localKey == null || localKey.GetValue("Path") == null)
+                    return;
                 String installPath = localKey.GetValue("Path").ToString();
                 Process.Start("\"" + installPath + "Manual.pdf\"");
             }
@@ -96,11 +101,12 @@ namespace InstallWizard
             // redirected away from the key; the default view is the fallback.
             localKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
             localKey = localKey.OpenSubKey(String.Format(@"SOFTWARE\Microsoft\Office\{0}\Outlook", strOfficeVer)); //Get from HKLM\Microsoft\Office\XX.0\Outlook+Bitness from registry starting from Office2010
+            // A key without a Bitness value gives null: bitness unknown.
             if (localKey != null)
-                return localKey.GetValue("Bitness").ToString();
+                return localKey.GetValue("Bitness") as String;
             localKey = Registry.LocalMachine.OpenSubKey(String.Format(@"SOFTWARE\Microsoft\Office\{0}\Outlook", strOfficeVer));
             if (localKey != null)
-                return localKey.GetValue("Bitness").ToString();
+                return localKey.GetValue("Bitness") as String;
             else
             return null;
             }

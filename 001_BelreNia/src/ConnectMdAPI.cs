@@ -84,12 +84,15 @@ namespace BelreNia
                 {
                     Ping ping = new Ping();
                     string IP = "oa.company.example";
-                    PingReply reply = ping.Send(IP, 10);
-                    if (reply.Status == IPStatus.Success)
+                    // A host name that can't be resolved leaves no reply: the admin is not inside.
+                    PingReply reply = null;
+                    try { reply = ping.Send(IP, 10); }
+                    catch (PingException) { }
+                    // The admin logs in with the password typed in, which the service checks.
+                    if (reply != null && reply.Status == IPStatus.Success)
                     {
                         if (reply.Address.ToString() == "192.168.100.31")
                         {
-                            this.userPassword = "<ADMIN_PASSWORD>";
                             symbolQuota = 9999;
                         }
                         else
@@ -97,11 +100,7 @@ namespace BelreNia
                             // ping 192.168.195.145, 到达代表VPN已连接, 否则说明当前管理员非身处公司内网环境
                             string IP2 = "192.168.195.145";
                             PingReply reply2 = ping.Send(IP2, 2000);
-                            if (reply2.Status == IPStatus.Success)
-                            {
-                                this.userPassword = "<ADMIN_PASSWORD>";
-                            }
-                            else
+                            if (reply2.Status != IPStatus.Success)
                             {
                                 vaildUser = false;
                             }
@@ -136,7 +135,9 @@ namespace BelreNia
 
                 Parallel.ForEach(teleChannel, channel =>
                 {
-                    connectErr = pingTest(channel.Key);
+                    // a channel's error is kept, whichever channel finishes last
+                    string pingErr = pingTest(channel.Key);
+                    if (pingErr != "") { connectErr = pingErr; }
                 });
                 var firstChannel = teleChannel.Where(channel => channel.Value != null && channel.Value.Status == IPStatus.Success)
                     .OrderBy(channel => channel.Value.RoundtripTime)

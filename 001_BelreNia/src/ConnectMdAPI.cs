@@ -545,7 +545,8 @@ namespace BelreNia
         // Completed Upgrade
         private void bgUpgrade_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            this.UpgradePackPath = (string)e.Result;
+            // A pack that could not be saved or unpacked leaves nothing to install.
+            this.UpgradePackPath = e.Error == null ? (string)e.Result : "";
             if (newUpgrader)
             {
                 ProcessStartInfo upgrader = new ProcessStartInfo();

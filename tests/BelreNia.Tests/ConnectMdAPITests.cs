@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using Xunit;
 
@@ -34,6 +36,18 @@ namespace BelreNia.Tests
             using (new MarketService())
             {
                 Assert.Equal("账号或密码错误, 请重新输入", MarketService.Login("654321").LoginMsg);
+            }
+        }
+
+        [Fact]
+        public void AnUpgradePackThatCannotBeUnpackedLeavesNothingToInstall()
+        {
+            using (var service = new MarketService())
+            {
+                // a newer pack with no version folder in it
+                ZipFile.Open(Path.Combine(service.DataDir, "upgrade", "9.9.9.9.zip"), ZipArchiveMode.Create).Dispose();
+
+                Assert.Equal("", MarketService.Login().UpgradePackPath);
             }
         }
 

@@ -307,22 +307,22 @@ namespace BelreNia
                                 }
                                 else if (tmpTopic.Value.FuncName == "TIME")  // OnRTNDepthMarketData
                                 {
-                                    // '/' in a custom format means the current culture's date
-                                    // separator, so the string has to use that separator. The
+                                    // The service's dates use '/', read with the invariant
+                                    // culture whatever the user's date separator. The
                                     // milliseconds are required. A parse failure ends this run,
                                     // and BackgroundWorker passes the exception to the completed
                                     // handler.
-                                    mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.CurrentCulture);
+                                    mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 else if (tmpTopic.Value.FuncName == "LASTTDATE")
                                 {
-                                    mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd", System.Globalization.CultureInfo.CurrentCulture);
+                                    mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
                                 }
                                 else
                                 {
-                                    // Parsed with the current culture, so "3125.5" gives 3125.5
-                                    // only where '.' is the decimal separator.
-                                    mdData[1, cntIdx] = double.Parse(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]]);
+                                    // The service's numbers use '.', read with the invariant
+                                    // culture whatever the user's decimal separator.
+                                    mdData[1, cntIdx] = double.Parse(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], System.Globalization.CultureInfo.InvariantCulture);
                                 }
                             }
                             else

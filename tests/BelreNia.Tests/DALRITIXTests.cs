@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -66,31 +67,40 @@ namespace BelreNia.Tests
         [Fact]
         public void CellsGetTypedValuesThenNewOnes()
         {
-            using (var service = new MarketService())
-            using (var excel = new ExcelUser())
+            // a user whose dates read 15.12.2016 and numbers 3339,8: the service's values still read
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                excel.Start("123456");
-                Assert.Equal("Loading...", excel.Connect(1, "if1701", "last"));
-                Assert.Equal("Loading...", excel.Connect(2, "IF1", "NAME"));
-                Assert.Equal("Loading...", excel.Connect(3, "IFN1", "TIME"));
-                Assert.Equal("Loading...", excel.Connect(4, "IC1701", "LASTTDATE"));
-                Assert.Equal("N/A Access", excel.Connect(5, "IF1612", "OI"));
-                Assert.Equal("N/A Access", excel.Connect(6, "XX9999", "LAST"));
-                // the market moves, as a live one does: a contract connected after the first fetch
-                // gets its quote with the next change
-                service.WriteMarket(MarketService.Contracts);
+                using (var service = new MarketService())
+                using (var excel = new ExcelUser())
+                {
+                    excel.Start("123456");
+                    Assert.Equal("Loading...", excel.Connect(1, "if1701", "last"));
+                    Assert.Equal("Loading...", excel.Connect(2, "IF1", "NAME"));
+                    Assert.Equal("Loading...", excel.Connect(3, "IFN1", "TIME"));
+                    Assert.Equal("Loading...", excel.Connect(4, "IC1701", "LASTTDATE"));
+                    Assert.Equal("N/A Access", excel.Connect(5, "IF1612", "OI"));
+                    Assert.Equal("N/A Access", excel.Connect(6, "XX9999", "LAST"));
+                    // the market moves, as a live one does: a contract connected after the first fetch
+                    // gets its quote with the next change
+                    service.WriteMarket(MarketService.Contracts);
 
-                var values = excel.WaitForValues(v => v[1] is double && v[4] is DateTime);
-                Assert.Equal(3339.8, values[1]);
-                Assert.Equal("沪深300股指期货1701", values[2]);
-                Assert.Equal(new DateTime(2016, 12, 15, 14, 59, 59, 500), values[3]);
-                Assert.Equal(new DateTime(2017, 1, 20), values[4]);
-                Assert.Equal("N/A Access", values[5]);
-                Assert.Equal("N/A Access", values[6]);
-                Assert.True(excel.Host.TakeNotified() > 0);
+                    var values = excel.WaitForValues(v => v[1] is double && v[4] is DateTime);
+                    Assert.Equal(3339.8, values[1]);
+                    Assert.Equal("沪深300股指期货1701", values[2]);
+                    Assert.Equal(new DateTime(2016, 12, 15, 14, 59, 59, 500), values[3]);
+                    Assert.Equal(new DateTime(2017, 1, 20), values[4]);
+                    Assert.Equal("N/A Access", values[5]);
+                    Assert.Equal("N/A Access", values[6]);
+                    Assert.True(excel.Host.TakeNotified() > 0);
 
-                service.WriteMarket(NewLast);
-                excel.WaitForValues(v => v[1].Equals(3345.0));
+                    service.WriteMarket(NewLast);
+                    excel.WaitForValues(v => v[1].Equals(3345.0));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
             }
         }
 

@@ -169,8 +169,8 @@ namespace BelreNia
         public int ServerStart(IRTDUpdateEvent CallbackObject)
         {
             rtdCallBack = CallbackObject;
-            // UI form thread
-            excelContext = new SynchronizationContext();
+            // UI form thread: Send runs UpdateNotify on Excel's thread, which calls ServerStart
+            excelContext = new WindowsFormsSynchronizationContext();
             // create login form
             loginWinForm = new RTD_LoginForm("");
             loginWinForm.UserLogin += new EventHandler<LoginEventArgs>(loginWinForm_UserLogin);
@@ -228,12 +228,12 @@ namespace BelreNia
         #region event handler
         /// <summary>
         /// UpdateNotify only tells Excel that data is ready; Excel then pulls it through
-        /// RefreshData. Cancelled runs send no notification.
+        /// RefreshData. Cancelled or failed runs send no notification.
         /// </summary>
         private void bgRefresh_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // notify Excel from the worker thread
-            if (!e.Cancelled && rtdCallBack != null)
+            // notify Excel on its own thread
+            if (!e.Cancelled && e.Error == null && rtdCallBack != null)
             {
                 try  // no exception handler for RTD Cast to UI form handle
                 {
@@ -243,7 +243,8 @@ namespace BelreNia
                         MessageBox.Show("侦测到网络环境变更, 已为您切换离线模式\r\n(一旦发现可用的连线将自动切换为实时模式)", "权利通 行情助手", MessageBoxButtons.OK);
                     }
 
-                    excelContext.Send(obj => rtdCallBack.UpdateNotify(), null);
+                    // runs when Excel's thread gets to it, which may be after ServerTerminate
+                    excelContext.Send(obj => { if (rtdCallBack != null) rtdCallBack.UpdateNotify(); }, null);
                 }
                 catch (System.Runtime.InteropServices.COMException)
                 {

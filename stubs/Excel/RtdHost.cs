@@ -42,8 +42,9 @@ namespace Excel
             callback = new UpdateEvent(assembly.GetType("Microsoft.Office.Interop.Excel.IRTDUpdateEvent"), this).GetTransparentProxy();
             // Mono's web requests hand their completion to the caller's SynchronizationContext, so the
             // server's calls to the service from this thread would wait on themselves under the one
-            // that Windows Forms installs; here the thread keeps none.
+            // that Windows Forms installs; here the thread keeps none, as Excel's own thread has none.
             WindowsFormsSynchronizationContext.AutoInstall = false;
+            SynchronizationContext.SetSynchronizationContext(null);
             Excel = new Control();
             Excel.CreateControl();
         }

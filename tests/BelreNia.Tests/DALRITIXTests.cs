@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -74,6 +75,8 @@ namespace BelreNia.Tests
                 using (var service = new MarketService())
                 using (var excel = new ExcelUser())
                 {
+                    int notifiedOn = 0;
+                    excel.Host.Updated += () => notifiedOn = Thread.CurrentThread.ManagedThreadId;
                     excel.Start("123456");
                     Assert.Equal("Loading...", excel.Connect(1, "if1701", "last"));
                     Assert.Equal("Loading...", excel.Connect(2, "IF1", "NAME"));
@@ -92,7 +95,9 @@ namespace BelreNia.Tests
                     Assert.Equal(new DateTime(2017, 1, 20), values[4]);
                     Assert.Equal("N/A Access", values[5]);
                     Assert.Equal("N/A Access", values[6]);
-                    Assert.True(excel.Host.TakeNotified() > 0);
+                    // UpdateNotify comes through Excel's message loop, on Excel's thread
+                    Assert.True(MarketService.WaitFor(() => excel.Host.TakeNotified() > 0));
+                    Assert.Equal(Thread.CurrentThread.ManagedThreadId, notifiedOn);
 
                     service.WriteMarket(NewLast);
                     excel.WaitForValues(v => v[1].Equals(3345.0));

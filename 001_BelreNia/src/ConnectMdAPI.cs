@@ -361,12 +361,15 @@ namespace BelreNia
             byte[] jsonComp = null;
             noMkt = false;
             bool timeOut = false;
+            // MdSubscribe and MdUnSubscribe change the subscriptions on Excel's thread meanwhile
+            List<string> subscribed;
+            lock (SubscribedContract) { subscribed = SubscribedContract.ToList(); }
 
             try
             {
                 if (mode == RefreshMode.GetResolve)
                 {
-                    jsonComp = htMdApi.GetSubMktCompData(userAccount, AllMarketData["RequestId"][0], SubscribedContract);
+                    jsonComp = htMdApi.GetSubMktCompData(userAccount, AllMarketData["RequestId"][0], subscribed);
                     gotFullMkt = false;
 
                     if (jsonComp == null)
@@ -376,7 +379,7 @@ namespace BelreNia
                 }
                 else if (mode == RefreshMode.Forced)
                 {
-                    jsonComp = htMdApi.GetSubMktCompData(userAccount, "None", SubscribedContract);
+                    jsonComp = htMdApi.GetSubMktCompData(userAccount, "None", subscribed);
                     gotFullMkt = true;
                 }
                 else if (mode == RefreshMode.ResolveOnly)
@@ -399,22 +402,25 @@ namespace BelreNia
 
             allMarketData = deCompressData(jsonComp);
 
-            if (!noMkt)
+            lock (SubscribedContract)
             {
-                foreach (string contract in SubscribedContract)
+                if (!noMkt)
                 {
-                    if (allMarketData.ContainsKey(contract))
+                    foreach (string contract in SubscribedContract)
                     {
-                        var contractPriceArr = allMarketData[contract].Split(new char[] { '|' });
+                        if (allMarketData.ContainsKey(contract))
+                        {
+                            var contractPriceArr = allMarketData[contract].Split(new char[] { '|' });
 
-                        var updatedFormat = contractPriceArr.ToList();
-                        if (AllMarketData.ContainsKey(contract))
-                        {
-                            AllMarketData[contract] = updatedFormat;
-                        }
-                        else
-                        {
-                            AllMarketData.Add(contract, updatedFormat);
+                            var updatedFormat = contractPriceArr.ToList();
+                            if (AllMarketData.ContainsKey(contract))
+                            {
+                                AllMarketData[contract] = updatedFormat;
+                            }
+                            else
+                            {
+                                AllMarketData.Add(contract, updatedFormat);
+                            }
                         }
                     }
                 }
@@ -464,7 +470,7 @@ namespace BelreNia
                 VaildContract.Contains(symbol, StringComparer.OrdinalIgnoreCase) &&
                 !SubscribedContract.Contains(symbol.ToUpper()) && symbol != "RequestId")
             {
-                SubscribedContract.Add(symbol.ToUpper());
+                lock (SubscribedContract) { SubscribedContract.Add(symbol.ToUpper()); }
 
                 if (PendingSubscribe.Contains(symbol.ToUpper()))
                 {
@@ -495,11 +501,14 @@ namespace BelreNia
         {
             if (SubscribedContract.Contains(symbol, StringComparer.OrdinalIgnoreCase) && symbol != "RequestId")
             {
-                SubscribedContract.Remove(symbol.ToUpper());
-
-                if (AllMarketData.ContainsKey(symbol.ToUpper()))
+                lock (SubscribedContract)
                 {
-                    AllMarketData.Remove(symbol.ToUpper());
+                    SubscribedContract.Remove(symbol.ToUpper());
+
+                    if (AllMarketData.ContainsKey(symbol.ToUpper()))
+                    {
+                        AllMarketData.Remove(symbol.ToUpper());
+                    }
                 }
             }
 

@@ -125,10 +125,13 @@ namespace BelreNia
             }
 
             // update data book
-            if (!topicBook.ContainsKey(TopicID)) { topicBook.Add(TopicID, tmp); }
-            else { topicBook[TopicID] = tmp; }
-            // Makes the next DoWork reallocate mdData to the new topic count.
-            isNewRequest = true;
+            lock (topicBook)
+            {
+                if (!topicBook.ContainsKey(TopicID)) { topicBook.Add(TopicID, tmp); }
+                else { topicBook[TopicID] = tmp; }
+                // Makes the next DoWork reallocate mdData to the new topic count.
+                isNewRequest = true;
+            }
             return TopicField.LinkMsg[(int)tmp.Status];
         }
         /// <summary>
@@ -137,16 +140,19 @@ namespace BelreNia
         /// </summary>
         public void DisconnectData(int TopicID)
         {
-            TopicField tmp = new TopicField();
-            tmp.Symbol = topicBook[TopicID].Symbol;
-            tmp.FuncName = topicBook[TopicID].FuncName;
-            if (topicBook.ContainsKey(TopicID)) { topicBook.Remove(TopicID); }
-            // no other topic on this symbol, release its subscription
-            if (topicBook.Values.Where(topic => topic.Symbol == tmp.Symbol).Count() == 0)
+            lock (topicBook)
             {
-                mdAPI.MdUnSubscribe(tmp.Symbol);
+                TopicField tmp = new TopicField();
+                tmp.Symbol = topicBook[TopicID].Symbol;
+                tmp.FuncName = topicBook[TopicID].FuncName;
+                if (topicBook.ContainsKey(TopicID)) { topicBook.Remove(TopicID); }
+                // no other topic on this symbol, release its subscription
+                if (topicBook.Values.Where(topic => topic.Symbol == tmp.Symbol).Count() == 0)
+                {
+                    mdAPI.MdUnSubscribe(tmp.Symbol);
+                }
+                isNewRequest = true;
             }
-            isNewRequest = true;
         }
         public int Heartbeat()
         {
@@ -158,8 +164,12 @@ namespace BelreNia
         /// </summary>
         public Array RefreshData(ref int TopicCount)
         {
-            TopicCount = topicBook.Count;
-            return mdData;
+            // not while bgRefresh_DoWork reallocates and rebuilds the table
+            lock (topicBook)
+            {
+                TopicCount = topicBook.Count;
+                return mdData;
+            }
         }
         /// <summary>
         /// Blocks on a modal login dialog. Returning 1 keeps the server running; returning 0 makes
@@ -277,9 +287,6 @@ namespace BelreNia
                         // not be reached.
                         svcDisconnected = mdAPI.RefreshData(ConnectMdAPI.RefreshMode.Forced);
                     }
-                    // new market comming refresh service Array
-                    if (isNewRequest)
-                    { mdData = new object[2, topicBook.Count]; }   // IDX 0, VALUE 1
                 }
                 else if (!svcDisconnected)
                 {
@@ -287,55 +294,63 @@ namespace BelreNia
                     svcDisconnected = mdAPI.RefreshData(ConnectMdAPI.RefreshMode.GetResolve);
                 }
 
-                // rebuild the table on a new request or new market data
-                if (isNewRequest || !mdAPI.noMkt)
+                // Reallocation, rebuild and clearing the flag hold the lock that ConnectData and
+                // DisconnectData take, so a topic that comes meanwhile waits for the next run.
+                lock (topicBook)
                 {
-                    // TopicID goes in row 0 beside each value, so Excel matches values to cells by
-                    // ID rather than by position.
-                    foreach (var tmpTopic in topicBook)
+                    // new market comming refresh service Array
+                    if (isNewRequest)
+                    { mdData = new object[2, topicBook.Count]; }   // IDX 0, VALUE 1
+                    // rebuild the table on a new request or new market data
+                    if (isNewRequest || !mdAPI.noMkt)
                     {
-                        mdData[0, cntIdx] = tmpTopic.Key;
-                        if (tmpTopic.Value.Status == TopicField.LinkType.Successful)
+                        // TopicID goes in row 0 beside each value, so Excel matches values to cells by
+                        // ID rather than by position.
+                        foreach (var tmpTopic in topicBook)
                         {
-                            if (mdAPI.AllMarketData.ContainsKey(tmpTopic.Value.Symbol))
+                            mdData[0, cntIdx] = tmpTopic.Key;
+                            if (tmpTopic.Value.Status == TopicField.LinkType.Successful)
                             {
-                                // Values arrive as strings. NAME and UNDERLYING stay text, TIME
-                                // and LASTTDATE become DateTime, and everything else is parsed as
-                                // a number.
-                                if (tmpTopic.Value.FuncName == "NAME" || tmpTopic.Value.FuncName == "UNDERLYING")
+                                if (mdAPI.AllMarketData.ContainsKey(tmpTopic.Value.Symbol))
                                 {
-                                    mdData[1, cntIdx] = mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]];
-                                }
-                                else if (tmpTopic.Value.FuncName == "TIME")  // OnRTNDepthMarketData
-                                {
-                                    // The service's dates use '/', read with the invariant
-                                    // culture whatever the user's date separator. The
-                                    // milliseconds are required. A parse failure ends this run,
-                                    // and BackgroundWorker passes the exception to the completed
-                                    // handler.
-                                    mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
-                                }
-                                else if (tmpTopic.Value.FuncName == "LASTTDATE")
-                                {
-                                    mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
+                                    // Values arrive as strings. NAME and UNDERLYING stay text, TIME
+                                    // and LASTTDATE become DateTime, and everything else is parsed as
+                                    // a number.
+                                    if (tmpTopic.Value.FuncName == "NAME" || tmpTopic.Value.FuncName == "UNDERLYING")
+                                    {
+                                        mdData[1, cntIdx] = mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]];
+                                    }
+                                    else if (tmpTopic.Value.FuncName == "TIME")  // OnRTNDepthMarketData
+                                    {
+                                        // The service's dates use '/', read with the invariant
+                                        // culture whatever the user's date separator. The
+                                        // milliseconds are required. A parse failure ends this run,
+                                        // and BackgroundWorker passes the exception to the completed
+                                        // handler.
+                                        mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd HH:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
+                                    }
+                                    else if (tmpTopic.Value.FuncName == "LASTTDATE")
+                                    {
+                                        mdData[1, cntIdx] = DateTime.ParseExact(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], "yyyy/MM/dd", System.Globalization.CultureInfo.InvariantCulture);
+                                    }
+                                    else
+                                    {
+                                        // The service's numbers use '.', read with the invariant
+                                        // culture whatever the user's decimal separator.
+                                        mdData[1, cntIdx] = double.Parse(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], System.Globalization.CultureInfo.InvariantCulture);
+                                    }
                                 }
                                 else
-                                {
-                                    // The service's numbers use '.', read with the invariant
-                                    // culture whatever the user's decimal separator.
-                                    mdData[1, cntIdx] = double.Parse(mdAPI.AllMarketData[tmpTopic.Value.Symbol][mdAPI.UserContractField[tmpTopic.Value.FuncName]], System.Globalization.CultureInfo.InvariantCulture);
-                                }
+                                { mdData[1, cntIdx] = "N/A Quote"; }
                             }
                             else
-                            { mdData[1, cntIdx] = "N/A Quote"; }
+                            { mdData[1, cntIdx] = TopicField.LinkMsg[(int)tmpTopic.Value.Status]; }
+                            cntIdx++;
                         }
-                        else
-                        { mdData[1, cntIdx] = TopicField.LinkMsg[(int)tmpTopic.Value.Status]; }
-                        cntIdx++;
                     }
+                    // With the flag cleared, later ticks take the GetResolve path.
+                    isNewRequest = false;
                 }
-                // With the flag cleared, later ticks take the GetResolve path.
-                isNewRequest = false;
             }
         }
         /// <summary>

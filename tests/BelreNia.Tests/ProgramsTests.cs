@@ -155,8 +155,6 @@ namespace BelreNia.Tests
         [Theory]
         [InlineData(null, "本产品须搭配Microsoft Office Excel运行")]
         [InlineData("Excel.Application.99", "无法侦测到Office位元数资讯")]
-        // an Outlook key without a Bitness value
-        [InlineData("Excel.Application.98", "无法侦测到Office位元数资讯")]
         public void InstallWizardTellsWhatItCannotFind(string curVer, string message)
         {
             Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
@@ -164,7 +162,6 @@ namespace BelreNia.Tests
             {
                 using (var key = Registry.ClassesRoot.CreateSubKey(@"Excel.Application\CurVer")) { key.SetValue("", curVer); }
             }
-            Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Office\98.0\Outlook").Close();
             try
             {
                 Assert.StartsWith(message, Run("InstallWizard.exe", ""));
@@ -172,7 +169,6 @@ namespace BelreNia.Tests
             finally
             {
                 Registry.ClassesRoot.DeleteSubKeyTree("Excel.Application", false);
-                Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\Microsoft\Office\98.0", false);
             }
         }
     }

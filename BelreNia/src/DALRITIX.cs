@@ -392,9 +392,8 @@ namespace BelreNia
             // Both handlers are detached before disposal, because a retry builds a new form and
             // subscribes again.
             loginWinForm.Dispose();
-            LoginEventArgs mydata = (LoginEventArgs)e;
-            userID = mydata.UserID;
-            userPsd = mydata.UserPsd;
+            userID = e.UserID;
+            userPsd = e.UserPsd;
 
             // create Main app
             mdAPI = new ConnectMdAPI(userID, userPsd);
@@ -459,12 +458,11 @@ namespace BelreNia
             // close agreement form
             agreeWinForm.AgreeComfirm -= new EventHandler<AgreeEventArgs>(agreeWinForm_AgreeComfirm);
             agreeWinForm.Dispose();
-            AgreeEventArgs mydata = (AgreeEventArgs)e;
 
             // update registry
-            RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\\Alnovo Futures\\RTD", true);
+            RegistryKey regKey = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\Alnovo Futures\RTD", true);
             // Declining writes nothing, so the agreement appears again at the next login.
-            if (mydata.UserAgreed)
+            if (e.UserAgreed)
             { regKey.SetValue("UserAgree", "1", RegistryValueKind.DWord); }
             regKey.Close();
         }
@@ -503,12 +501,8 @@ namespace BelreNia
         #region function block
         private string getVersionInfo()
         {
-            string verStr;
-            FileVersionInfo mainInfo;
-            mainInfo = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location);
             // A missing FileVersion formats as an empty string.
-            verStr = string.Format("{0}", mainInfo.FileVersion);
-            return verStr;
+            return string.Format("{0}", FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion);
         }
 
         /// <summary>

@@ -50,13 +50,9 @@ namespace BelreNia.Tests
                     {
                         Assert.Equal(1, excel.Start(agree, "123456"));
                         Assert.Equal(1, excel.AgreementsShown);
-                        // read under the name DALRITIX writes it by: Mono keeps a key's values
-                        // per name once read, as DALRITIX's own reading name does
-                        Assert.Equal(agree, Registry.CurrentUser.OpenSubKey(@"Software\\Alnovo Futures\\RTD").GetValue("UserAgree").ToString() == "1");
+                        Assert.Equal(agree, Registry.CurrentUser.OpenSubKey(@"Software\Alnovo Futures\RTD").GetValue("UserAgree").ToString() == "1");
                     }
                 }
-                // as the next start reads it
-                using (var key = Registry.CurrentUser.CreateSubKey(@"Software\Alnovo Futures\RTD")) { key.SetValue("UserAgree", 1, RegistryValueKind.DWord); }
                 using (var excel = new ExcelUser())
                 {
                     Assert.Equal(1, excel.Start("123456"));

@@ -288,8 +288,7 @@ namespace BelreNia
         {
             ContractAlias = new Dictionary<string, string>();
 
-            var substitude = new Dictionary<string, string>();
-            substitude = deCompressData(htMdApi.GetSubMktCompData(userAccount, "None", SubscribedContract));
+            var substitude = deCompressData(htMdApi.GetSubMktCompData(userAccount, "None", SubscribedContract));
             var getCategoric = from contract in substitude
                                where contract.Key.ToUpper() != "REQUESTID"
                                   && !contract.Key.Contains("-")

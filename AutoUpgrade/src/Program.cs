@@ -71,7 +71,7 @@ namespace AutoUpgrade
                 // The timer would swallow an exception: a pack that can't be installed is told.
                 try
                 {
-                    zipSetup zip = new zipSetup(pathArgs);
+                    new zipSetup(pathArgs);
                 }
                 catch (Exception ex)
                 {

@@ -8,8 +8,8 @@ namespace UpgradeUpdater
         static void Main(string[] args)
         {
             // Expects source then destination.
-            string sourcePath = args[0].ToString().Trim();
-            string destinationPath = args[1].ToString().Trim(); ;
+            string sourcePath = args[0].Trim();
+            string destinationPath = args[1].Trim();
 
             // Get info about the source directory
             var dir = new DirectoryInfo(sourcePath);
